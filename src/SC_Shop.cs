@@ -178,6 +178,7 @@ public class SC_Shop : MScene {
 
     public void btnShowBanner_Click()
     {
+        ShowEarnPanel();
     }
 
     public void HideEarnPanel()
