@@ -286,6 +286,7 @@ public class GameController : SC_Game
         print(offS);
         int wdt = Mathf.CeilToInt(rec.width * canv.scaleFactor);
         int hgt = Mathf.CeilToInt(rec.height * canv.scaleFactor);
+        if (_texture != null) Destroy(_texture);
         _texture = new Texture2D( wdt, hgt );
         int ox = (int)offS.x,
             oy = (int)offS.y;
@@ -295,6 +296,7 @@ public class GameController : SC_Game
                 _texture.SetPixel(i, j, texture.GetPixel(i + ox, j + oy));
         
         }
+        Destroy(texture);
 
         _texture.Apply();
         GameParameters.text = _texture;

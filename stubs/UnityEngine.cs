@@ -133,8 +133,11 @@ namespace UnityEngine
             return copy;
         }
 
-        // The object goes at the end of the frame.
-        public static void Destroy(Object obj) => Engine.destroyed.Add((GameObject)obj);
+        // A texture's memory is freed at once; a GameObject goes at the end of the frame.
+        public static void Destroy(Object obj)
+        {
+            if (obj is Texture2D) Engine.textures--; else Engine.destroyed.Add((GameObject)obj);
+        }
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
@@ -203,7 +206,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] pixels;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public Texture2D(int width, int height) { Engine.textures++; this.width = width; this.height = height; pixels = new Color[width * height]; }
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
         public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         public void Apply() { }
@@ -247,6 +250,7 @@ namespace UnityEngine
         public static List<GameObject> objects = new List<GameObject>();
         public static string scene;
         public static bool quit;
+        public static int textures; // textures held in memory
         internal static List<GameObject> destroyed = new List<GameObject>();
         static List<Routine> routines = new List<Routine>();
         static int frame;

@@ -241,11 +241,13 @@ public class Jobs
         System.Console.SetOut(console);
         Act("BtnPlay_Click");
         Search();
+        int textures = Engine.textures;
         Act("TakeScreenshot_Click", "wait 1", "TakeScreenshot_Click");
         Assert.True(Shown("dummy"));
         Act("wait 0.5");
         Assert.False(Shown("dummy"));
         Assert.Equal((600, 900), (GameParameters.text.width, GameParameters.text.height));
+        Assert.Equal(textures + 1, Engine.textures); // only the last photo stays in memory
         Assert.Contains("Sharing a screenshot", console.ToString());
         Restart();
         Assert.Equal(1, GameParameters.coins);
