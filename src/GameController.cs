@@ -31,7 +31,7 @@ public class GameController : SC_Game
 	bool isSearching;
 	float searchableValue;
 	float currentValue;
-    float tmp;
+    float velocity;
     bool coinAvaliable;
 
 	public GameObject dummy;
@@ -154,9 +154,8 @@ public class GameController : SC_Game
     {
         if (isSearching)
         {
-			// tmp carries the SmoothDamp velocity between frames. 0.8 is the smoothing time in
-			// seconds.
-			currentValue = Mathf.SmoothDamp (currentValue, Input.acceleration.z, ref tmp, 0.8f);
+			// 0.8 is the smoothing time in seconds.
+			currentValue = Mathf.SmoothDamp (currentValue, Input.acceleration.z, ref velocity, 0.8f);
 			Debug.Log(Input.acceleration.z);
 			Debug.Log (searchableValue);
 			float err = Mathf.Clamp01 (Mathf.Abs (searchableValue - currentValue));
