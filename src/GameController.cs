@@ -100,7 +100,7 @@ public class GameController : SC_Game
             {
                 Debug.Log(device.name);
             }
-            imgCam.texture = (Texture)webCamTexture;
+            imgCam.texture = webCamTexture;
 
             imgCam.material.mainTexture = webCamTexture;
 
