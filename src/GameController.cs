@@ -298,7 +298,7 @@ public class GameController : SC_Game
         Destroy(texture);
 
         _texture.Apply();
-        GameParameters.text = _texture;
+        GameParameters.photo = _texture;
 
         NPBinding.Sharing.ShareScreenShot(m_shareMessage, m_excludedOptions, FinishedSharing);
         yield return new WaitForSeconds(0.2f);

@@ -8,5 +8,5 @@ public static class GameParameters {
     public static bool useLevels;
     public static bool useScores;
     public static int coins;
-    public static Texture2D text;      // the last photo
+    public static Texture2D photo;     // the last photo
 }

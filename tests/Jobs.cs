@@ -246,7 +246,7 @@ public class Jobs
         Assert.True(Shown("dummy"));
         Act("wait 0.5");
         Assert.False(Shown("dummy"));
-        Assert.Equal((600, 900), (GameParameters.text.width, GameParameters.text.height));
+        Assert.Equal((600, 900), (GameParameters.photo.width, GameParameters.photo.height));
         Assert.Equal(textures + 1, Engine.textures); // only the last photo stays in memory
         Assert.Contains("Sharing a screenshot", console.ToString());
         Restart();
